@@ -1,8 +1,6 @@
-using Game.Event;
 using System.IO;
 using DG.Tweening.Core;
 using System;
-using Game.Data;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -3,11 +3,6 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
-public enum Csv_List
-{
-    storebase, store_level, employee, item, transpose
-}
-
 /// <summary>
 ///  CSV 文件读取管理器
 /// </summary>

@@ -5,11 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-public enum DoubleGradeType
-{
-    Base,Blue,Purple,Yellow
-}
-
 /// <summary>
 /// 数据管理器
 /// </summary>

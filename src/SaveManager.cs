@@ -56,7 +56,7 @@ public class SaveManager : MonoBehaviour
         PlayerPrefs.SetInt("StoreUnlockByRVLess" + storeId, less);
     }
 
-    public void SetCoureseId(int id, int type)
+    public void SetCoureseId(int id, int type = 0)
     {
         PlayerPrefs.SetInt("CoureseId" + type, id);
     }

@@ -141,4 +141,44 @@ namespace CSVScriptList
 		/// </summary>
 		public string dec;
 	}
+	/// <summary>
+	/// Row of the employee table: one row a manager level of a store, in level order.
+	/// </summary>
+	public sealed class employee
+	{
+		public string script_name;
+		public int id;
+		/// <summary>
+		/// 员工id
+		/// </summary>
+		public int employee_id;
+		/// <summary>
+		/// 员工名字
+		/// </summary>
+		public string employee_name;
+		/// <summary>
+		/// 职位
+		/// </summary>
+		public int employee_job;
+		/// <summary>
+		/// 所属店铺ID
+		/// </summary>
+		public int employee_object;
+		/// <summary>
+		/// 收益倍率
+		/// </summary>
+		public double object_number;
+		/// <summary>
+		/// 1金币|2钻石
+		/// </summary>
+		public int cost_type;
+		/// <summary>
+		/// 雇佣消耗
+		/// </summary>
+		public string cost_number;
+		/// <summary>
+		/// 描述，{0}为店铺名字
+		/// </summary>
+		public string employee_dec;
+	}
 }

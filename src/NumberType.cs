@@ -1,0 +1,9 @@
+/// <summary>
+/// 数值显示格式
+/// </summary>
+public enum NumberType
+{
+    None,
+    Scientific,
+    Transpose,
+}
