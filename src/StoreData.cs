@@ -353,9 +353,8 @@ public class StoreData
         }
         else
         {
-            // Beyond level 1 the series starts at growth^(NowLevel+1), while GetDoubleGradeCost
-            // starts at growth^(NowLevel-1).
-            GMUN_y = BigNumber.Pow((float)_storebase.storegrowth,(NowLevel + max));
+            // Beyond level 1 the series starts at growth^(NowLevel-1), as GetDoubleGradeCost does.
+            GMUN_y = BigNumber.Pow((float)_storebase.storegrowth,(NowLevel - max));
             sum = GMUN_y;
             GMUN_a = GMUN_y;
             while (sum <= GMUN_z)

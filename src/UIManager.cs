@@ -453,9 +453,9 @@ public class UIManager : MonoBehaviour {
             if (numbers.Length == 2)
             {
                 b1 = numbers[1];
-                if (a1.Length >= _num)
+                if (a1.Length > _num)
                 {
-                    // Plain integers with at least the first row's digit count are rewritten into
+                    // Plain integers with more digits than the first row's number are rewritten into
                     // E form with five mantissa digits, so the suffix step below handles both
                     // inputs. Substring(1, 5) needs the integer part to have at least six digits.
                     number = a1.Substring(0, 1) + "." + a1.Substring(1, 5) + "E" + "+" + (a1.Length - 1).ToString();
@@ -471,7 +471,7 @@ public class UIManager : MonoBehaviour {
             }
             else
             {
-                if (a1.Length >= _num)
+                if (a1.Length > _num)
                 {
                     number = a1.Substring(0, 1) + "." + a1.Substring(1, 5) + "E" + "+" + (a1.Length - 1).ToString();
                 }
