@@ -174,7 +174,7 @@ static class Program
             var text = t.GetComponents<Text>().FirstOrDefault();
             bool clicks = PointerInput.Miss(t.gameObject) == null && PointerInput.Handlers(t.gameObject).Count > 0;
             bool hasText = text != null && text.enabled && text.text.Length > 0;
-            if (!hasText && !clicks) continue;
+            if (!hasText && !clicks && t.name != path.Split('/').Last()) continue;
             Console.WriteLine(PlayerLoop.PathOf(t) + (hasText ? ": " + text.text.Replace("\n", "\\n") : "") + (clicks ? " [click]" : ""));
         }
     }

@@ -66,6 +66,11 @@ public class UIDebug : MonoBehaviour
         Lock = false;
     }
 
+    void OnDestroy()
+    {
+        Application.logMessageReceived -= HandleLog;
+    }
+
     /// <summary>
     /// While Lock is set, messages are dropped, not queued. Log, Warning and Error are drawn white,
     /// yellow and red.
