@@ -65,17 +65,93 @@ public sealed class Game : IDisposable
         Directory.Delete(Prefs, true);
     }
 
-    /// <summary>The text an object shows in a 'show' listing, the last time it was listed.</summary>
-    public static string Shown(string output, string pathEnd)
+    /// <summary>What the game printed after the n-th echo of the command, up to the next command.</summary>
+    public static string Block(string output, string command, int occurrence = 1)
     {
-        string found = null;
-        foreach (var line in output.Split('\n'))
+        var lines = output.Replace("\r", "").Split('\n');
+        var block = new List<string>();
+        int seen = 0;
+        bool inside = false;
+        foreach (var line in lines)
+        {
+            if (line.StartsWith("> "))
+            {
+                if (inside) break;
+                if (line == "> " + command && ++seen == occurrence) inside = true;
+                continue;
+            }
+            if (inside) block.Add(line);
+        }
+        Xunit.Assert.True(seen >= occurrence, "no command " + command);
+        return string.Join("\n", block);
+    }
+
+    /// <summary>The text of the listed object whose path ends with pathEnd, or null when it is not listed.</summary>
+    public static string Shown(string listing, string pathEnd)
+    {
+        foreach (var line in listing.Split('\n'))
         {
             int colon = line.IndexOf(": ", StringComparison.Ordinal);
-            if (colon > 0 && line.Substring(0, colon).EndsWith(pathEnd)) found = line.Substring(colon + 2).TrimEnd('\r');
+            if (colon > 0 && line.Substring(0, colon).EndsWith(pathEnd)) return line.Substring(colon + 2).Replace(" [click]", "");
         }
-        return found;
+        return null;
     }
+
+    /// <summary>Whether the listing has the object, and whether it takes clicks.</summary>
+    public static bool Listed(string listing, string pathEnd, bool clickable = false)
+    {
+        foreach (var line in listing.Split('\n'))
+        {
+            string path = line.Replace(" [click]", "");
+            int colon = path.IndexOf(": ", StringComparison.Ordinal);
+            if (colon > 0) path = path.Substring(0, colon);
+            if (path.EndsWith(pathEnd) && (!clickable || line.EndsWith(" [click]"))) return true;
+        }
+        return false;
+    }
+
+    /// <summary>Commands that take a new game through every tutorial track to its end.</summary>
+    public const string FinishTutorial = @"wait 3
+click ImgBlack
+wait 0.5
+click ImgBlack
+wait 1
+click BtnTarget
+wait 3
+click BtnTarget
+wait 3
+click BtnTarget
+wait 3
+click BtnTarget
+wait 0.5
+key F1
+wait 1.5
+click BtnTarget
+wait 2
+click BtnTarget
+wait 1
+click ImgBlack
+wait 1.5
+click BtnTarget
+wait 1
+click 3/Btn_Unlock
+wait 1.5
+click ImgBlack
+click Btn_DoubleGrade
+wait 0.2
+click 1/Btn_Upgrade
+wait 1.5
+click BtnTarget
+wait 2.5
+click BtnTarget
+wait 1.5
+click Btn_DoubleGrade
+click Btn_DoubleGrade
+click Btn_DoubleGrade
+click UIMilestoneListPanel/BtnClose
+wait 1
+click UIMilestonePanel/BtnClose
+wait 1";
 
     /// <summary>Fails when the game logged an exception.</summary>
     public static void NoException(string output)
