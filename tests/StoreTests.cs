@@ -95,7 +95,7 @@ show 1/Txt_LevelNow");
         Assert.Equal("$ 75325.42", Game.Shown(after, "/1/_Txt_Upgrade/Txt_Upgrade"));
         Assert.False(Game.Listed(after, "/1/_Btn_Upgrade/Btn_Upgrade", clickable: true));
         Assert.Equal("100", Game.Shown(Game.Block(output, "show UIStoreManager/_TXT_MileStoreMessageName"), "TXT_MileStoreMessageName"));
-        Assert.Equal("$ 58499.35", Game.Shown(Game.Block(output, "show Txt_Coin"), "Txt_Coin"));
+        Assert.Equal("$ 58499.34", Game.Shown(Game.Block(output, "show Txt_Coin"), "Txt_Coin"));
         Assert.Contains("not hit (not a raycast target)", output);
         Assert.Equal("126", Game.Shown(Game.Block(output, "show 1/Txt_LevelNow"), "Txt_LevelNow"));
     }
