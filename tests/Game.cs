@@ -97,6 +97,13 @@ public sealed class Game : IDisposable
         return null;
     }
 
+    /// <summary>Seconds in a time text such as 02:59:58.</summary>
+    public static int Seconds(string time)
+    {
+        var parts = time.Split(':').Select(int.Parse).ToArray();
+        return parts[0] * 3600 + parts[1] * 60 + parts[2];
+    }
+
     /// <summary>Whether the listing has the object, and whether it takes clicks.</summary>
     public static bool Listed(string listing, string pathEnd, bool clickable = false)
     {
