@@ -7,7 +7,6 @@ public class SaveTests
     {
         using var game = new Game();
         string first = game.Run(@"wait 3
-click ImgBlack
 key F1
 wait 0.6
 click BtnD
@@ -36,8 +35,6 @@ show UIItemPanel/2");
         Assert.Contains("Jenny lv2", Game.Block(second, "show UIPersonnelPrefabGrid"));
         int cooldown = Game.Seconds(Game.Shown(Game.Block(first, "show UIItemPanel/2"), "TXT_WatchVideo"));
         Assert.InRange(Game.Seconds(Game.Shown(Game.Block(second, "show UIItemPanel/2"), "TXT_WatchVideo")), cooldown - 20, cooldown);
-        Assert.Contains("ShowData::准备点击商店", second);
-        Assert.DoesNotContain("ShowData::首次进入游戏", second);
     }
 
     [Fact]

@@ -6,9 +6,13 @@ public class TutorialTests
     public void EveryTrackRunsToItsEndAndStaysFinished()
     {
         using var game = new Game();
-        string output = game.Run(Game.FinishTutorial.Replace("click BtnTarget\nwait 0.5\nkey F1", "show UICourse\nclick BtnTarget\nwait 0.5\nkey F1"));
-        Game.NoException(output);
-        string[] steps = { "首次进入游戏", "准备点击商店", "点击商店运行", "点击升级商店", "切换至人员页面300", "购买人员300",
+        string begun = game.Run("wait 3\nclick ImgBlack\nwait 0.5");
+        Assert.Contains("ShowData::准备点击商店", begun);
+        string output = game.Run(Game.FinishTutorial.Replace("wait 3\nclick ImgBlack\n", "wait 3\n")
+            .Replace("click BtnTarget\nwait 0.5\nkey F1", "show UICourse\nclick BtnTarget\nwait 0.5\nkey F1"));
+        Game.NoException(begun + output);
+        Assert.DoesNotContain("ShowData::首次进入游戏", output);
+        string[] steps = { "准备点击商店", "点击商店运行", "点击升级商店", "切换至人员页面300", "购买人员300",
             "人员购买完成300", "解锁商店100", "查看视频200", "切换至里程碑页面400", "查看里程碑详情400" };
         int at = 0;
         foreach (var step in steps)
