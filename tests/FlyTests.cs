@@ -22,7 +22,7 @@ show UIFlyPanel");
         Game.NoException(output);
         Assert.Contains("[Firebase] LogEvent ButtonClickEvent click_flowads=1", output);
         string panel = Game.Block(output, "show UIFlyPanel");
-        if (panel.Length == 0)
+        if (panel.Contains("show: no object"))
         {
             string coins = Game.Shown(Game.Block(output, "show Txt_Coin(Clone)"), "Txt_Coin(Clone)");
             Assert.True(double.Parse(coins.Substring(2)) > 0);
