@@ -7,7 +7,7 @@ public class AdsManager : MonoBehaviour
 {
     public static AdsManager inst;
 
-    public string appKey = "85460dcd";
+    public string appKey = string.Empty;
 
     /// <summary>
     /// 激励视频的来源，看完后按来源发奖励
