@@ -31,8 +31,11 @@ public sealed class Game : IDisposable
         return "http://127.0.0.1:" + port;
     }
 
-    /// <summary>Runs the game with the commands (quit at their end) and returns all it printed.</summary>
-    public string Run(string commands, string proxy = null)
+    /// <summary>
+    /// Runs the game with the commands and returns all it printed: at their end it quits, or, with
+    /// kill, the process is killed once the last command has run (so only what it saved by itself stays).
+    /// </summary>
+    public string Run(string commands, string proxy = null, bool kill = false)
     {
         var info = new ProcessStartInfo("dotnet")
         {
@@ -52,8 +55,25 @@ public sealed class Game : IDisposable
         process.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (output) output.AppendLine(e.Data); };
         process.BeginOutputReadLine();
         process.BeginErrorReadLine();
-        process.StandardInput.Write(commands.Replace("\r", "") + "\nquit\n");
-        process.StandardInput.Close();
+        commands = commands.Replace("\r", "");
+        if (kill)
+        {
+            process.StandardInput.Write(commands + "\nshow Canvas\n");
+            process.StandardInput.Flush();
+            var deadline = DateTime.Now.AddMinutes(10);
+            while (DateTime.Now < deadline && !process.HasExited)
+            {
+                lock (output) if (output.ToString().Contains("> show Canvas")) break;
+                Thread.Sleep(100);
+            }
+            Thread.Sleep(300);
+            process.Kill(true);
+        }
+        else
+        {
+            process.StandardInput.Write(commands + "\nquit\n");
+            process.StandardInput.Close();
+        }
         if (!process.WaitForExit(600_000)) process.Kill(true);
         process.WaitForExit();
         lock (output) return output.ToString();
@@ -95,6 +115,14 @@ public sealed class Game : IDisposable
             if (colon > 0 && line.Substring(0, colon).EndsWith(pathEnd)) return line.Substring(colon + 2).Replace(" [click]", "");
         }
         return null;
+    }
+
+    /// <summary>The amount a money text such as "$ 1.31M" stands for (to its shown precision).</summary>
+    public static double Money(string text)
+    {
+        text = text.Replace("$ ", "");
+        int power = text.EndsWith("M") ? 6 : text.EndsWith("B") ? 9 : text.EndsWith("T") ? 12 : 0;
+        return double.Parse(power > 0 ? text.Substring(0, text.Length - 1) : text) * Math.Pow(10, power);
     }
 
     /// <summary>Seconds in a time text such as 02:59:58.</summary>

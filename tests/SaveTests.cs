@@ -22,13 +22,13 @@ wait 1.5
 click _Btn_WatchVideo/2
 wait 11
 show
-show UIItemPanel/2");
+show UIItemPanel/2", kill: true);
         Game.NoException(first);
         string before = Game.Block(first, "show");
         string second = game.Run("wait 3\nshow\nclick BtnD\nwait 1.5\nshow UIPersonnelPrefabGrid\nclick BtnB\nwait 1.5\nshow UIItemPanel/2");
         Game.NoException(second);
         string after = Game.Block(second, "show");
-        Assert.Equal(Game.Shown(before, "/Txt_Coin"), Game.Shown(after, "/Txt_Coin"));
+        Assert.InRange(Game.Money(Game.Shown(after, "/Txt_Coin")) - Game.Money(Game.Shown(before, "/Txt_Coin")), -20000, 20000);
         Assert.Equal("11", Game.Shown(after, "/1/_Txt_LevelNow/Txt_LevelNow"));
         Assert.Equal("×10", Game.Shown(after, "Txt_DoubleGrade"));
         Assert.InRange(Game.Seconds(Game.Shown(after, "UIMainMenu/_Txt_BuffTime/Txt_BuffTime")), 10770, 10799);

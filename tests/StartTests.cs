@@ -6,9 +6,12 @@ public class StartTests
     public void NewGameShowsMainMenuStoresAndTutorialOnLocalTime()
     {
         using var game = new Game();
-        string output = game.Run("wait 4\nshow");
+        string output = game.Run("wait 1\nshow UICoverPanel\nwait 3\nshow UICoverPanel\nshow");
         Game.NoException(output);
-        Assert.Contains("CoverEnd", output);
+        Assert.DoesNotContain("CoverEnd", Game.Block(output, "wait 1"));
+        Assert.Contains("CoverEnd", Game.Block(output, "wait 3"));
+        Assert.True(Game.Listed(Game.Block(output, "show UICoverPanel"), "Canvas/UICoverPanel"));
+        Assert.Equal("", Game.Block(output, "show UICoverPanel", 2));
         Assert.DoesNotContain("WELCOME BACK", output);
         string menu = Game.Block(output, "show");
         Assert.Equal("$ 0", Game.Shown(menu, "/Txt_Coin"));
