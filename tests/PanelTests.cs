@@ -26,6 +26,8 @@ show UIMilestonePanel
 click UIMilestonePanel/1/_Btn_View/1
 wait 1.5
 show UIMilestoneListPanel
+show UIMilestoneListPanel/5/ImgLock
+show UIMilestoneListPanel/6/ImgLock
 click UIMilestoneListPanel/BtnClose
 wait 1
 show UIMilestoneListPanel
@@ -44,7 +46,9 @@ show UIMilestonePanel");
         Assert.Equal("10", Game.Shown(list, "Grid/1/_TXT_Level/TXT_Level"));
         Assert.Equal("Speed x2", Game.Shown(list, "Grid/1/_TXT_MilestoneListDes1/TXT_MilestoneListDes1"));
         Assert.Equal("1000", Game.Shown(list, "Grid/14/_TXT_Level/TXT_Level"));
-        Assert.Null(Game.Shown(list, "Grid/15/_TXT_Level/TXT_Level"));
+        Assert.Equal("10000", Game.Shown(list, "Grid/28/_TXT_Level/TXT_Level"));
+        Assert.False(Game.Listed(Game.Block(output, "show UIMilestoneListPanel/5/ImgLock"), "/5/_ImgLock/ImgLock"));
+        Assert.True(Game.Listed(Game.Block(output, "show UIMilestoneListPanel/6/ImgLock"), "/6/_ImgLock/ImgLock"));
         Assert.Equal("", Game.Block(output, "show UIMilestoneListPanel", 2));
         Assert.NotEqual("", Game.Block(output, "show UIMilestonePanel", 4));
     }
