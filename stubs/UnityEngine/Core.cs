@@ -195,8 +195,8 @@ namespace UnityEngine
                 enabledField = value;
                 if (this is MonoBehaviour mb && gameObject.activeInHierarchy && mb.awoken)
                 {
-                    if (value) PlayerLoop.Call(mb, "OnEnable");
-                    else PlayerLoop.Call(mb, "OnDisable");
+                    if (value) PlayerLoop.Enable(mb);
+                    else PlayerLoop.Disable(mb);
                 }
             }
         }
@@ -205,7 +205,7 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        internal bool awoken, started;
+        internal bool awoken, started, onEnabled;
 
         public Coroutine StartCoroutine(IEnumerator routine) { return PlayerLoop.StartCoroutine(this, routine); }
         public void StopCoroutine(Coroutine routine) { PlayerLoop.StopCoroutine(routine); }
