@@ -177,6 +177,8 @@ click BtnA
 wait 0.4
 click Btn_Scientific
 show 6/Txt_Unlock
+show ImgChoose_Scientific
+show ImgChoose_Transpose
 click Btn_Transpose
 show 6/Txt_Unlock
 click Btn_Facebook_Init
@@ -206,6 +208,8 @@ show UISettingPanel");
         Assert.Contains("[Audio] play ui_appear volume 0", output);
         Assert.Equal("$ 4.00E+6", Game.Shown(Game.Block(output, "show 6/Txt_Unlock"), "Txt_Unlock"));
         Assert.Equal("$ 4M", Game.Shown(Game.Block(output, "show 6/Txt_Unlock", 2), "Txt_Unlock"));
+        Assert.True(Game.Listed(Game.Block(output, "show ImgChoose_Scientific"), "ImgChoose_Scientific"));
+        Assert.False(Game.Listed(Game.Block(output, "show ImgChoose_Transpose"), "ImgChoose_Transpose"));
         Assert.Contains("[Facebook] ActivateApp", Game.Block(output, "click Btn_Facebook_Init"));
         Assert.Contains("User cancelled login", output);
         Assert.Contains("[Facebook] ShareLink https://developers.facebook.com/: cancelled", output);
@@ -220,8 +224,10 @@ show UISettingPanel");
         Assert.Contains("show: no object UIDebug", output);
         Assert.Equal("", Game.Block(output, "show UISettingPanel", 3));
 
-        string restart = game.Run("wait 3\nclick BtnSetting\nwait 0.5\nshow UISettingPanel");
+        string restart = game.Run("wait 3\nclick BtnSetting\nwait 0.5\nshow UISettingPanel\nclick Btn_ClearSaveData\nwait 1\nshow UISettingPanel");
         Assert.Contains("[Audio] play fud (loop) volume 0", restart);
         Assert.Equal("OFF", Game.Shown(Game.Block(restart, "show UISettingPanel"), "TxtMusicOnOff"));
+        Assert.DoesNotContain("> show UISettingPanel", restart.Substring(restart.IndexOf("> click Btn_ClearSaveData")));
+        Assert.Equal("{}", File.ReadAllText(Path.Combine(game.Prefs, "unity3d/DefaultCompany/Game/prefs")));
     }
 }

@@ -9,7 +9,7 @@ public class TutorialTests
         string begun = game.Run("wait 3\nclick ImgBlack\nwait 0.5");
         Assert.Contains("ShowData::准备点击商店", begun);
         string output = game.Run(Game.FinishTutorial.Replace("wait 3\nclick ImgBlack\n", "wait 3\n")
-            .Replace("click BtnTarget\nwait 0.5\nkey F1", "show UICourse\nclick BtnTarget\nwait 0.5\nkey F1"));
+            .Replace("click BtnTarget\nwait 0.5\nkey F1", "show UICourse\nshow ImgArrow\nshow ImgTeacher\nclick BtnTarget\nwait 0.5\nkey F1"));
         Game.NoException(begun + output);
         Assert.DoesNotContain("ShowData::首次进入游戏", output);
         string[] steps = { "准备点击商店", "点击商店运行", "点击升级商店", "切换至人员页面300", "购买人员300",
@@ -24,6 +24,8 @@ public class TutorialTests
         string upgrade = Game.Block(output, "show UICourse");
         Assert.True(Game.Listed(upgrade, "BtnTarget", clickable: true));
         Assert.Equal("Click here to upgrade your store,make more money！", Game.Shown(upgrade, "TxtMessage"));
+        Assert.True(Game.Listed(Game.Block(output, "show ImgArrow"), "ImgArrow"));
+        Assert.True(Game.Listed(Game.Block(output, "show ImgTeacher"), "ImgTeacher"));
         Assert.Contains("[Firebase] LogEvent PersonalLevelEvent buyemployee1level=1", output);
         Assert.Contains("[Firebase] LogEvent StoreLevelEvent store2level=1", output);
         Assert.Contains("[Firebase] LogEvent CourseEvent complete_newguide=1", output);
