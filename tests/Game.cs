@@ -20,15 +20,14 @@ public sealed class Game : IDisposable
     /// <summary>Starts the time server replacement with an offset; returns its proxy URL.</summary>
     public string TimeServer(double offsetSeconds)
     {
-        int port = 20000 + Random.Shared.Next(20000);
         var info = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true };
         info.ArgumentList.Add(Build("stubs/TimeServer", "TimeServer.dll"));
-        info.ArgumentList.Add("--port"); info.ArgumentList.Add(port.ToString());
+        info.ArgumentList.Add("--port"); info.ArgumentList.Add("0");
         info.ArgumentList.Add("--offset"); info.ArgumentList.Add(offsetSeconds.ToString(System.Globalization.CultureInfo.InvariantCulture));
         var server = Process.Start(info);
         servers.Add(server);
-        server.StandardOutput.ReadLine();
-        return "http://127.0.0.1:" + port;
+        string ready = server.StandardOutput.ReadLine();
+        return "http://" + ready.Split(' ')[3].TrimEnd(',');
     }
 
     /// <summary>
