@@ -9,7 +9,7 @@ using DG.Tweening.Core;
 
 namespace DG.Tweening
 {
-    public enum Ease { Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, OutCirc, OutBack }
+    public enum Ease { Unset, Linear, OutSine, OutQuad, OutCirc, OutBack }
     public enum LoopType { Restart, Yoyo }
     public enum RotateMode { Fast, FastBeyond360 }
     public enum PathType { Linear, CatmullRom }
@@ -94,11 +94,7 @@ namespace DG.Tweening
             switch (ease)
             {
                 case Ease.Linear: return t;
-                case Ease.InSine: return 1f - Mathf.Cos(t * Mathf.PI / 2f);
                 case Ease.OutSine: return Mathf.Sin(t * Mathf.PI / 2f);
-                case Ease.InOutSine: return -0.5f * (Mathf.Cos(Mathf.PI * t) - 1f);
-                case Ease.InQuad: return t * t;
-                case Ease.InOutQuad: return t < 0.5f ? 2f * t * t : -1f + (4f - 2f * t) * t;
                 case Ease.OutCirc: return Mathf.Sqrt(1f - (t - 1f) * (t - 1f));
                 case Ease.OutBack: t -= 1f; return t * t * ((s + 1f) * t + s) + 1f;
                 default: return -t * (t - 2f);
@@ -115,15 +111,6 @@ namespace DG.Tweening
         public static T SetLoops<T>(this T t, int loops) where T : Tween { t.loops = loops == 0 ? 1 : loops; return t; }
         public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween { t.loops = loops == 0 ? 1 : loops; t.loopType = loopType; return t; }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
-    }
-
-    public static class DOTween
-    {
-        /// <summary>Stops the target's tweens, completing them first when asked; returns how many.</summary>
-        public static int Kill(object target, bool complete = false)
-        {
-            return TweenRunner.Kill(target, complete);
-        }
     }
 
     public static class ShortcutExtensions

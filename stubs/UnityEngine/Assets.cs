@@ -57,15 +57,6 @@ namespace UnityEngine
     {
         readonly Dictionary<string, object> properties = new Dictionary<string, object>();
         public Material(Shader shader) { this.shader = shader; }
-        public Material(Material source)
-        {
-            shader = source.shader;
-            color = source.color;
-            mainTexture = source.mainTexture;
-            mainTextureOffset = source.mainTextureOffset;
-            mainTextureScale = source.mainTextureScale;
-            foreach (var p in source.properties) properties[p.Key] = p.Value;
-        }
         public Shader shader { get; set; }
         public Color color { get; set; } = Color.white;
         public Texture mainTexture { get; set; }
@@ -75,11 +66,7 @@ namespace UnityEngine
         public bool enableInstancing { get; set; }
         public MaterialGlobalIlluminationFlags globalIlluminationFlags { get; set; }
         public void SetInt(string name, int value) { properties[name] = value; }
-        public int GetInt(string name) { return properties.TryGetValue(name, out var v) ? Convert.ToInt32(v) : 0; }
-        public void SetFloat(string name, float value) { properties[name] = value; }
-        public float GetFloat(string name) { return properties.TryGetValue(name, out var v) ? Convert.ToSingle(v) : 0f; }
         public void SetVector(string name, Vector4 value) { properties[name] = value; }
-        public Vector4 GetVector(string name) { return properties.TryGetValue(name, out var v) ? (Vector4)v : default(Vector4); }
     }
 
     public static class Resources

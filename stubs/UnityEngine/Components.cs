@@ -28,7 +28,6 @@ namespace UnityEngine
     public class CanvasGroup : Behaviour
     {
         public float alpha { get; set; } = 1f;
-        public bool interactable { get; set; } = true;
         public bool blocksRaycasts { get; set; } = true;
     }
 
@@ -61,7 +60,6 @@ namespace UnityEngine
             if (playing) Debug.Note("[Audio] pause " + Label);
             playing = false;
         }
-        public void Stop() { playing = false; }
     }
 
     /// <summary>Keeps the state of a particle effect; nothing is drawn.</summary>
@@ -70,6 +68,5 @@ namespace UnityEngine
         [NonSerialized] bool playing;
         public bool isPlaying { get { return playing; } }
         public void Play() { playing = true; }
-        public void Stop() { playing = false; }
     }
 }

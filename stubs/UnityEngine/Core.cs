@@ -39,7 +39,6 @@ namespace UnityEngine
 
         public static void Destroy(Object obj) { Destroy(obj, 0f); }
         public static void Destroy(Object obj, float t) { if (!IsNull(obj)) PlayerLoop.ScheduleDestroy(obj, t); }
-        public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) PlayerLoop.DestroyNow(obj); }
     }
 
     public sealed class GameObject : Object
@@ -208,14 +207,11 @@ namespace UnityEngine
         internal bool awoken, started, onEnabled;
 
         public Coroutine StartCoroutine(IEnumerator routine) { return PlayerLoop.StartCoroutine(this, routine); }
-        public void StopCoroutine(Coroutine routine) { PlayerLoop.StopCoroutine(routine); }
-        public void StopAllCoroutines() { PlayerLoop.StopCoroutines(this); }
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class ScriptableObject : Object { }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform parentTransform;
         internal readonly List<Transform> children = new List<Transform>();
@@ -247,10 +243,8 @@ namespace UnityEngine
         }
 
         public Transform parent { get { return parentTransform; } set { SetParent(value, true); } }
-        public Transform root { get { var t = this; while (t.parentTransform != null) t = t.parentTransform; return t; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
-        public IEnumerator GetEnumerator() { return new List<Transform>(children).GetEnumerator(); }
 
         public void SetParent(Transform newParent) { SetParent(newParent, true); }
         public void SetParent(Transform newParent, bool worldPositionStays)
@@ -275,9 +269,6 @@ namespace UnityEngine
 
         List<Transform> Siblings { get { return parentTransform != null ? parentTransform.children : PlayerLoop.roots; } }
         public void SetAsLastSibling() { var s = Siblings; if (s.Remove(this)) s.Add(this); }
-        public void SetAsFirstSibling() { var s = Siblings; if (s.Remove(this)) s.Insert(0, this); }
-        public void SetSiblingIndex(int index) { var s = Siblings; if (s.Remove(this)) s.Insert(Math.Max(0, Math.Min(index, s.Count)), this); }
-        public int GetSiblingIndex() { return Siblings.IndexOf(this); }
 
         /// <summary>
         /// Finds a descendant by a path of names. A placeholder object has no real children to find,

@@ -24,17 +24,13 @@ namespace UnityEngine.Networking
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 
         public string url { get; set; }
-        public string method { get; set; } = "GET";
         public long responseCode { get; private set; }
-        public string error { get; private set; }
         public bool isNetworkError { get; private set; }
         public bool isHttpError { get { return responseCode >= 400; } }
-        public bool isDone { get; private set; }
         public DownloadHandler downloadHandler { get; set; } = new DownloadHandler();
 
         public static UnityWebRequest Get(string uri) { return new UnityWebRequest { url = uri }; }
 
-        public UnityWebRequestAsyncOperation SendWebRequest() { return Send(); }
         public UnityWebRequestAsyncOperation Send()
         {
             var operation = new UnityWebRequestAsyncOperation { webRequest = this };
@@ -48,12 +44,10 @@ namespace UnityEngine.Networking
                         downloadHandler.content = await response.Content.ReadAsStringAsync();
                     }
                 }
-                catch (Exception e)
+                catch (Exception)
                 {
                     isNetworkError = true;
-                    error = e.Message;
                 }
-                isDone = true;
                 operation.finished = true;
             });
             return operation;
@@ -70,20 +64,16 @@ namespace UnityEngine
     {
         public WWW(string url)
         {
-            this.url = url;
             try
             {
                 text = File.ReadAllText(new Uri(url).LocalPath);
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                error = e.Message;
                 text = string.Empty;
             }
         }
-        public string url { get; private set; }
         public string text { get; private set; }
-        public string error { get; private set; }
         public bool isDone { get { return true; } }
         public void Dispose() { }
     }

@@ -172,7 +172,6 @@ namespace UnityEngine.UI
         public virtual string text { get { return content; } set { content = value ?? string.Empty; } }
         public int fontSize { get; set; } = 14;
         public float lineSpacing { get; set; } = 1f;
-        public bool supportRichText { get; set; } = true;
         /// <summary>The height its lines take: one line height a line.</summary>
         public float preferredHeight
         {
@@ -224,11 +223,9 @@ namespace UnityEngine.UI
 
     public class ScrollRect : UIBehaviour
     {
-        public RectTransform content { get; set; }
     }
 
     public class Mask : UIBehaviour
     {
-        public bool showMaskGraphic { get; set; } = true;
     }
 }
