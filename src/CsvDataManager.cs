@@ -1,5 +1,6 @@
 using CSVScriptList;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Reflection;
 using UnityEngine;
 
@@ -95,7 +96,8 @@ public static class CsvDataManager
                         continue;
                     }
                     // Only string, int, float, long and double are mapped; any other type name
-                    // leaves the field unset.
+                    // leaves the field unset. The tables write numbers with a decimal point, so
+                    // they are read in the invariant culture.
                     if (fieldType.Equals("string"))
                     {
                         Object.GetType().GetField(fieldName).SetValue(Object, fieldKey);
@@ -106,7 +108,7 @@ public static class CsvDataManager
                     }
                     if (fieldType.Equals("float"))
                     {
-                        Object.GetType().GetField(fieldName).SetValue(Object, float.Parse(fieldKey));
+                        Object.GetType().GetField(fieldName).SetValue(Object, float.Parse(fieldKey, CultureInfo.InvariantCulture));
                     }
                     if (fieldType.Equals("long"))
                     {
@@ -114,7 +116,7 @@ public static class CsvDataManager
                     }
                     if (fieldType.Equals("double"))
                     {
-                        Object.GetType().GetField(fieldName).SetValue(Object, double.Parse(fieldKey));
+                        Object.GetType().GetField(fieldName).SetValue(Object, double.Parse(fieldKey, CultureInfo.InvariantCulture));
                     }
                 }
             }

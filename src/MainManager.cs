@@ -108,12 +108,15 @@ public class MainManager : MonoBehaviour
             }
             else
             {
-                // A reply that is neither an error nor status 200 does not call Init, so startup
-                // waits on later calls, which pass false.
+                // A reply that is neither an error nor status 200 starts the game on local time too.
                 if (www.responseCode == 200)
                 {
                     //http请求成功
                     SplitTime(www.downloadHandler.text, GameBegin);
+                }
+                else if (GameBegin)
+                {
+                    Init();
                 }
             }
         }
@@ -128,13 +131,23 @@ public class MainManager : MonoBehaviour
     private void SplitTime(string dateTime, bool GameBegin)
     {
         // The first two characters of the reply are dropped and the rest is read as milliseconds
-        // since 1970.
-        dateTime = dateTime.Substring(2);
+        // since 1970; a reply that is not such a number counts as a failed request.
+        dateTime = dateTime.Substring(Math.Min(2, dateTime.Length));
+        double milliseconds;
+        if (!double.TryParse(dateTime, out milliseconds))
+        {
+            if (GameBegin)
+            {
+                Init();
+            }
+            return;
+        }
 
         DateTime dt = DateTime.MinValue;
 
-        // The epoch is converted to local time so NetTime is comparable with the saved local time.
-        dt = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1)).AddMilliseconds(Convert.ToDouble(dateTime));
+        // The UTC time is converted to local time, with the offset of that date, so NetTime is
+        // comparable with the saved local time.
+        dt = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddMilliseconds(milliseconds).ToLocalTime();
 
         dateTime = dt.ToString();
 

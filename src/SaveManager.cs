@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class SaveManager : MonoBehaviour
@@ -16,7 +17,7 @@ public class SaveManager : MonoBehaviour
     /// </summary>
     public double GetPlayerMoney()
     {
-        return double.Parse(PlayerPrefs.GetString("PlayerMoney", "0"));
+        return double.Parse(PlayerPrefs.GetString("PlayerMoney", "0"), CultureInfo.InvariantCulture);
     }
 
     /// <summary>
@@ -125,7 +126,11 @@ public class SaveManager : MonoBehaviour
     }
     private bool saving;
 
-    public void SaveData()
+    /// <summary>
+    /// With now set (the app is pausing or quitting, and no later frame may come) the values are
+    /// written at once, even while another save is in flight.
+    /// </summary>
+    public void SaveData(bool now = false)
     {
         if (Clearing)
         {
@@ -134,19 +139,20 @@ public class SaveManager : MonoBehaviour
         }
         // A save in flight blocks new ones; the flag stays set for 5 seconds after writing, so
         // saves closer together than that are dropped.
-        if (saving)
+        if (saving && !now)
             return;
 
-        StartCoroutine(IE_SaveData());
+        StartCoroutine(IE_SaveData(now));
     }
-    IEnumerator IE_SaveData()
+    IEnumerator IE_SaveData(bool now)
     {
         saving = true;
-        // Waits for the end of the frame so the values written reflect that frame's updates.
-        yield return new WaitForEndOfFrame();
+        // Otherwise waits for the end of the frame so the values written reflect that frame's updates.
+        if (!now)
+            yield return new WaitForEndOfFrame();
         // Money is stored as a string because PlayerPrefs has no double setter, and a float would
-        // lose precision on large amounts.
-        PlayerPrefs.SetString("PlayerMoney", DataManager._inst.PlayerMoney.ToString());
+        // lose precision on large amounts; it is written and read in the invariant culture.
+        PlayerPrefs.SetString("PlayerMoney", DataManager._inst.PlayerMoney.ToString(CultureInfo.InvariantCulture));
         PlayerPrefs.SetInt("DoubleGradeType", (int)DataManager._inst._DoubleGradeType);
         foreach (var item in DataManager._inst.GetDic_StoreData())
         {
@@ -179,7 +185,7 @@ public class SaveManager : MonoBehaviour
 
     public void SaveTime(System.DateTime dateTime)
     {
-        PlayerPrefs.SetString("SaveTime",dateTime.ToString());
+        PlayerPrefs.SetString("SaveTime",dateTime.ToString(CultureInfo.InvariantCulture));
     }
 
     public System.DateTime LoadTime()
@@ -190,9 +196,8 @@ public class SaveManager : MonoBehaviour
              return MainManager._inst.GetDateTime();
 
         }
-        // Parses with the current culture, the same culture ToString used in SaveTime; a change of
-        // device locale between runs can make this throw.
-        return System.DateTime.Parse(PlayerPrefs.GetString("SaveTime"));
+        // Parses with the invariant culture that SaveTime wrote it in, whatever the device's locale.
+        return System.DateTime.Parse(PlayerPrefs.GetString("SaveTime"), CultureInfo.InvariantCulture);
     }
 
     public float GetRVMulProduceLessTime()
@@ -211,19 +216,19 @@ public class SaveManager : MonoBehaviour
         }
         else
         {
-            SaveData();
+            SaveData(true);
         }
     }
 
     private void OnApplicationQuit()
     {
-        SaveData();
+        SaveData(true);
     }
     private void OnApplicationPause(bool isPause)
     {
         if (isPause)
         {
-            SaveData();
+            SaveData(true);
         }
         else
         {

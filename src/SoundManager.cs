@@ -112,11 +112,10 @@ public class SoundManager : MonoBehaviour
 
         switch (soundType)
         {
-            // This case returns before any object is created, so type A plays nothing; type B
-            // plays the same clip.
+            // Types A and B play the same clip.
             case SoundType.按钮点击A:
                 name = "dianj";
-                return;
+                break;
             case SoundType.按钮点击B:
                 name = "dianj";
                 break;
@@ -134,7 +133,7 @@ public class SoundManager : MonoBehaviour
                 break;
         }
 
-        // One-shot objects are never destroyed, so each call leaves a child under SoundParent.
+        // Each one-shot object is destroyed once its clip has played.
         AudioSource sound = new GameObject(name).AddComponent<AudioSource>();
         sound.transform.SetParent(SoundParent);
         sound.transform.localPosition = Vector3.zero;
@@ -144,5 +143,6 @@ public class SoundManager : MonoBehaviour
 
         sound.volume = SaveManager._inst.Setting_Sound ? 1 : 0;//判断是否开启静音
         sound.Play();
+        Destroy(sound.gameObject, sound.clip != null ? sound.clip.length : 0);
     }
 }

@@ -71,8 +71,8 @@ public class StoreData
 
     /// <summary>
     /// Rebuilds the buffs from 1 by walking the milestone list in order until the first level not
-    /// yet reached; that index becomes NextBuffLevel. The list must be sorted by store_levelup
-    /// ascending.
+    /// yet reached; that index becomes NextBuffLevel, or the list's count once all are reached.
+    /// The list must be sorted by store_levelup ascending.
     /// </summary>
     public void SetBuff(bool init = false)
     {
@@ -80,7 +80,7 @@ public class StoreData
         UpgradeCostBuff = 1;
         ProduceTimeBuff = 1;
 
-        NextBuffLevel = 0;
+        NextBuffLevel = StoreLevelList.Count;
 
         for (int i = 0; i < StoreLevelList.Count; i++)
         {
@@ -89,8 +89,6 @@ public class StoreData
             // milestone set at 25.
             if (NowLevel < int.Parse(storeLevel.store_levelup))
             {
-                // If every milestone is reached, the loop never breaks and NextBuffLevel stays 0,
-                // the same value as "none reached".
                 NextBuffLevel = i;
                 break;
             }
@@ -136,8 +134,9 @@ public class StoreData
     }
     public int GetNextBuffNeedLevel()
     {
-        // Indexes the list directly, so this throws when the list is empty.
-        return int.Parse(StoreLevelList[NextBuffLevel].store_levelup);
+        // Past the last milestone the last one stands as the next; this throws when the list is
+        // empty.
+        return int.Parse(GetNextStoreBuff().store_levelup);
     }
 
     public List<store_level> GetStoreBuffList()
@@ -161,7 +160,7 @@ public class StoreData
     /// </summary>
     public store_level GetNextStoreBuff()
     {
-        return StoreLevelList[NextBuffLevel];
+        return StoreLevelList[Math.Min(NextBuffLevel, StoreLevelList.Count - 1)];
     }
     public void StoreLevelListAdd(store_level _store_level)
     {
@@ -611,7 +610,8 @@ public class StoreData
         time_jump_prodeceNumber = 0;
         if (ProduceTimeLess > jump_seconds)
         {
-            if (!Wanting)
+            // An idle shop without staff does not run, as in Update.
+            if (!Wanting && (Working || NowPersonnelLevel > 0))
                 ProduceTimeLess -= jump_seconds;
         }
         else

@@ -110,8 +110,8 @@ public class UICourse : MonoBehaviour
             }
         }
 
-        // Same guard for track 400's chained steps 2 and 3.
-        if (NowId_400 == 2 || NowId_400 == 3)
+        // Same guard for track 400's chained step 2; its step 3 is the end and blocks nothing.
+        if (NowId_400 == 2)
         {
             return;
         }

@@ -73,7 +73,7 @@ public class UIDebug : MonoBehaviour
 
     /// <summary>
     /// While Lock is set, messages are dropped, not queued. Log, Warning and Error are drawn white,
-    /// yellow and red.
+    /// yellow and red; Exception and Assert red as Error.
     /// </summary>
     private void HandleLog(string message, string stackTrace, LogType type)
     {
@@ -89,6 +89,8 @@ public class UIDebug : MonoBehaviour
                 str = "FFFF00";
                 break;
             case LogType.Error:
+            case LogType.Exception:
+            case LogType.Assert:
                 str = "FF0000";
                 break;
         }

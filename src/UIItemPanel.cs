@@ -43,6 +43,15 @@ public class UIItemPanel : MonoBehaviour
         _rectTrans.offsetMin = new Vector2(_rectTrans.offsetMin.x,
             _rectTrans.offsetMin.y + UIManager._inst.ScreenDisA);
     }
+    private void OnDestroy()
+    {
+        ItemData.timeChange -= RefreshCDTime;
+        if (AdsManager.inst)
+        {
+            AdsManager.inst.rewardedVideoReady -= RefreshCDTime;
+            AdsManager.inst.rewardedVideoFinish -= WatchVideoFinish;
+        }
+    }
     void WatchVideoFinish(AdsManager.RVSource source)
     {
         // Only the ItemA source triggers the time jump, since the finish event is shared with

@@ -241,6 +241,7 @@ public class UIMilestoneListPanel : MonoBehaviour
 
         guideTopCreateUi.transform.localPosition = new Vector3(0, -1494, 0);
         AutoMove_Bottom = guideTopCreateUi.transform.position.y;
+        Destroy(guideTopCreateUi);
 
         // The grid is sized for the store with the most levels, but capped at 28 tiles, which are
         // then reused.

@@ -90,7 +90,7 @@ public class UIStoreManager : MonoBehaviour {
         ImgPoint_Fly1.color = new Color(0, 0, 0, 0);
 
         ImgLight1.transform.DORotate(new Vector3(0, 0, ImgLight1.transform.localEulerAngles.z + 360), 5, RotateMode.FastBeyond360).SetLoops(-1);
-        ImgLight2.transform.DORotate(new Vector3(0, 0, ImgLight1.transform.localEulerAngles.z - 360), 10, RotateMode.FastBeyond360).SetLoops(-1);
+        ImgLight2.transform.DORotate(new Vector3(0, 0, ImgLight2.transform.localEulerAngles.z - 360), 10, RotateMode.FastBeyond360).SetLoops(-1);
 
         // The first flying bonus appears after 90 seconds of Update time. The free-coin chance
         // starts at 65.

@@ -4,7 +4,8 @@ using Xunit;
 
 /// <summary>
 /// The game's managers put together in this process as MainManager.Init does (without the UI),
-/// on saved settings of their own: store 2 at level 5, store 4 staffed, store 6 at level 50.
+/// on saved settings of their own: store 2 at level 5, store 4 staffed, store 6 at level 50, store 7
+/// past its last milestone.
 /// </summary>
 public sealed class GameData : IDisposable
 {
@@ -18,6 +19,7 @@ public sealed class GameData : IDisposable
         PlayerPrefs.SetInt("StoreLevel4", 1);
         PlayerPrefs.SetInt("PersonnelLevel4", 1);
         PlayerPrefs.SetInt("StoreLevel6", 50);
+        PlayerPrefs.SetInt("StoreLevel7", 10001);
         var go = new GameObject("MainManager");
         go.AddComponent<MainManager>();
         go.AddComponent<DataManager>();

@@ -1,3 +1,5 @@
+using System.Globalization;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -51,6 +53,10 @@ public class RuleTests
         Assert.Equal(50, six.GetNowBuffNeedLevel());
         Assert.True(six.OpenMilestone());
         Assert.False(Store(1).OpenMilestone());
+
+        var seven = Store(7);
+        Assert.Equal(10000, seven.GetNowBuffNeedLevel());
+        Assert.Equal("10000", seven.GetNextStoreBuff().store_levelup);
     }
 
     [Fact]
@@ -121,6 +127,33 @@ public class RuleTests
         DataManager._inst.DoubleMoney();
         Assert.Equal(1000000, DataManager._inst.PlayerMoney);
         DataManager._inst.PlayerMoney = 0;
+    }
+
+    [Fact]
+    public void TablesMoneyAndSavedTimeReadAlikeWhateverTheLocale()
+    {
+        var tables = (Dictionary<string, Dictionary<string, object>>)typeof(CsvDataManager)
+            .GetField("DIC_CSV", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        var culture = CultureInfo.CurrentCulture;
+        try
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            tables.Remove("storebase");
+            CsvDataManager.LoadCSVByName(Csv_List.storebase);
+            Assert.Equal(1.08, ((CSVScriptList.storebase)CsvDataManager.DIC_GetDic(Csv_List.storebase)["1"]).storegrowth);
+            DataManager._inst.PlayerMoney = 1234.5;
+            SaveManager._inst.SaveData(true);
+            var saved = new DateTime(2026, 12, 13, 19, 36, 38);
+            SaveManager._inst.SaveTime(saved);
+            CultureInfo.CurrentCulture = new CultureInfo("en-US");
+            Assert.Equal(1234.5, SaveManager._inst.GetPlayerMoney());
+            Assert.Equal(saved, SaveManager._inst.LoadTime());
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+            DataManager._inst.PlayerMoney = 0;
+        }
     }
 
     [Fact]

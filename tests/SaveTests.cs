@@ -38,6 +38,18 @@ show UIItemPanel/2", kill: true);
     }
 
     [Fact]
+    public void LeavingSavesAtOnce()
+    {
+        using var game = new Game();
+        string first = game.Run("wait 3\nkey F1\nwait 0.6\nclick Btn_DoubleGrade\nwait 0.3");
+        Game.NoException(first);
+        string second = game.Run("wait 3\nshow");
+        string after = Game.Block(second, "show");
+        Assert.Equal("$ 1M", Game.Shown(after, "/Txt_Coin"));
+        Assert.Equal("×10", Game.Shown(after, "Txt_DoubleGrade"));
+    }
+
+    [Fact]
     public void DebugKeysAddMoneyJumpAnHourPlayCoinsAndClear()
     {
         using var game = new Game();
@@ -57,6 +69,8 @@ show 1/Btn_ClickStart
 key F
 wait 0.3
 show Txt_Coin(Clone)
+wait 2
+show SoundParent/gold
 key F2
 wait 1
 show Txt_Coin");
@@ -67,6 +81,7 @@ show Txt_Coin");
         Assert.True(Game.Listed(Game.Block(output, "show 1/Btn_ClickStart", 2), "Btn_ClickStart", clickable: true));
         Assert.Equal("$ 0", Game.Shown(Game.Block(output, "show Txt_Coin(Clone)"), "Txt_Coin(Clone)"));
         Assert.Contains("[Audio] play gold", output);
+        Assert.Equal("show: no object SoundParent/gold", Game.Block(output, "show SoundParent/gold"));
         Assert.DoesNotContain("> show Txt_Coin\n", output.Substring(output.IndexOf("> key F2")).Replace("\r", ""));
         Assert.Equal("{}", File.ReadAllText(Path.Combine(game.Prefs, "unity3d/DefaultCompany/Game/prefs")));
     }

@@ -1,3 +1,6 @@
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
 using Xunit;
 
 public class StartTests
@@ -25,5 +28,39 @@ public class StartTests
         Assert.Contains("[Audio] play fud (loop)", output);
         Assert.StartsWith("Welcome", Game.Shown(menu, "/TxtMessage"));
         Assert.Contains("nowTime:" + DateTime.Now.ToString("MM/dd/yyyy"), output);
+    }
+
+    [Fact]
+    public void StartsOnLocalTimeWhenTheTimeReplyHoldsNoTime()
+    {
+        foreach (string reply in new[] { "200 OK\r\nContent-Type: text/html\r\nContent-Length: 13\r\n\r\n<html></html>",
+            "204 No Content\r\n\r\n" })
+        {
+            using var game = new Game();
+            string output = game.Run("wait 4\nshow Txt_Coin", Reply(reply));
+            Game.NoException(output);
+            Assert.Contains("CoverEnd", output);
+            Assert.Equal("$ 0", Game.Shown(Game.Block(output, "show Txt_Coin"), "Txt_Coin"));
+        }
+    }
+
+    /// <summary>A proxy on this machine that answers every request with the status and the rest given.</summary>
+    static string Reply(string statusAndRest)
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        new Thread(() =>
+        {
+            while (true)
+            {
+                using var client = listener.AcceptTcpClient();
+                var stream = client.GetStream();
+                var request = new StreamReader(stream, Encoding.ASCII);
+                while (!string.IsNullOrEmpty(request.ReadLine())) { }
+                var bytes = Encoding.ASCII.GetBytes("HTTP/1.1 " + statusAndRest);
+                stream.Write(bytes, 0, bytes.Length);
+            }
+        }) { IsBackground = true }.Start();
+        return "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
     }
 }

@@ -36,4 +36,15 @@ public class TutorialTests
         Assert.DoesNotContain("ShowData::", again);
         Assert.False(Game.Listed(Game.Block(again, "show UICourse"), "BtnTarget"));
     }
+
+    [Fact]
+    public void FinishedMilestoneTrackLeavesTheOthersToRun()
+    {
+        using var game = new Game();
+        Directory.CreateDirectory(Path.Combine(game.Prefs, "unity3d/DefaultCompany/Game"));
+        File.WriteAllText(Path.Combine(game.Prefs, "unity3d/DefaultCompany/Game/prefs"), "{\"CoureseId400\":\"i:3\"}");
+        string output = game.Run("wait 3\nclick ImgBlack\nwait 0.5");
+        Game.NoException(output);
+        Assert.Contains("ShowData::准备点击商店", output);
+    }
 }

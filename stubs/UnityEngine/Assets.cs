@@ -46,7 +46,11 @@ namespace UnityEngine
         public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
     }
 
-    public class AudioClip : Object { }
+    /// <summary>Blank placeholder sound: it holds no samples, so it lasts no time.</summary>
+    public class AudioClip : Object
+    {
+        public float length { get { return 0f; } }
+    }
 
     public class Shader : Object
     {
