@@ -15,6 +15,8 @@ public sealed class Game : IDisposable
     }
 
     public readonly string Prefs = Directory.CreateTempSubdirectory("prefs").FullName;
+    /// <summary>The file the game keeps its saved settings in.</summary>
+    public string PrefsFile { get { return Path.Combine(Prefs, "unity3d/DefaultCompany/Game/prefs"); } }
     readonly List<Process> servers = new List<Process>();
 
     /// <summary>Starts the time server replacement with an offset; returns its proxy URL.</summary>

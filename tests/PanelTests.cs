@@ -228,6 +228,6 @@ show UISettingPanel");
         Assert.Contains("[Audio] play fud (loop) volume 0", restart);
         Assert.Equal("OFF", Game.Shown(Game.Block(restart, "show UISettingPanel"), "TxtMusicOnOff"));
         Assert.DoesNotContain("> show UISettingPanel", restart.Substring(restart.IndexOf("> click Btn_ClearSaveData")));
-        Assert.Equal("{}", File.ReadAllText(Path.Combine(game.Prefs, "unity3d/DefaultCompany/Game/prefs")));
+        Assert.Equal("{}", File.ReadAllText(game.PrefsFile));
     }
 }

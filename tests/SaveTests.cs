@@ -83,7 +83,7 @@ show Txt_Coin");
         Assert.Contains("[Audio] play gold", output);
         Assert.Equal("show: no object SoundParent/gold", Game.Block(output, "show SoundParent/gold"));
         Assert.DoesNotContain("> show Txt_Coin\n", output.Substring(output.IndexOf("> key F2")).Replace("\r", ""));
-        Assert.Equal("{}", File.ReadAllText(Path.Combine(game.Prefs, "unity3d/DefaultCompany/Game/prefs")));
+        Assert.Equal("{}", File.ReadAllText(game.PrefsFile));
     }
 
     [Fact]

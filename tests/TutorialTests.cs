@@ -41,8 +41,8 @@ public class TutorialTests
     public void FinishedMilestoneTrackLeavesTheOthersToRun()
     {
         using var game = new Game();
-        Directory.CreateDirectory(Path.Combine(game.Prefs, "unity3d/DefaultCompany/Game"));
-        File.WriteAllText(Path.Combine(game.Prefs, "unity3d/DefaultCompany/Game/prefs"), "{\"CoureseId400\":\"i:3\"}");
+        Directory.CreateDirectory(Path.GetDirectoryName(game.PrefsFile));
+        File.WriteAllText(game.PrefsFile, "{\"CoureseId400\":\"i:3\"}");
         string output = game.Run("wait 3\nclick ImgBlack\nwait 0.5");
         Game.NoException(output);
         Assert.Contains("ShowData::准备点击商店", output);
