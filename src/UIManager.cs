@@ -380,55 +380,55 @@ public class UIManager : MonoBehaviour {
         int _num = 6;
         if (number.Contains("E"))
         {
-            string[] aa = number.Split('E');
-            string bb = aa[0];
-            string[] bbb = bb.Split('.');
-            string cccc = string.Empty;
-            if (bbb.Length == 2)
+            string[] All_Number = number.Split('E');
+            string All_Number_a = All_Number[0];
+            string[] Number = All_Number_a.Split('.');
+            string Number_b = string.Empty;
+            if (Number.Length == 2)
             {
-                cccc = bbb[1];
-                if (cccc.Length >= 2)
+                Number_b = Number[1];
+                if (Number_b.Length >= 2)
                 {
-                    cccc = cccc.Substring(0, 2);
+                    Number_b = Number_b.Substring(0, 2);
                 }
                 // Input already in E form keeps only two fraction digits of its mantissa; the
                 // exponent text passes through unchanged.
-                _number = bbb[0] + "." + cccc + "E" + aa[1];
+                _number = Number[0] + "." + Number_b + "E" + All_Number[1];
             }
             else
             {
-                _number = bbb[0] + "E" + aa[1];
+                _number = Number[0] + "E" + All_Number[1];
             }
         }
         else
         {
             string[] numbers = number.Split('.');
-            string a1 = numbers[0];
-            string b1 = string.Empty;
+            string Number_a = numbers[0];
+            string Number_b = string.Empty;
 
             if (numbers.Length == 2)
             {
-                b1 = numbers[1];
-                if (a1.Length >= _num)
+                Number_b = numbers[1];
+                if (Number_a.Length >= _num)
                 {
                     // Integer parts of six or more digits are turned into one digit, point, two
                     // digits and a "+" exponent. Example: "1234567" gives "1.23E+6".
-                    _number = a1.Substring(0, 1) + "." + a1.Substring(1, 2) + "E" + "+" + (a1.Length - 1).ToString();
+                    _number = Number_a.Substring(0, 1) + "." + Number_a.Substring(1, 2) + "E" + "+" + (Number_a.Length - 1).ToString();
                 }
                 else
                 {
-                    if (b1.Length >= 2)
+                    if (Number_b.Length >= 2)
                     {
-                        b1 = b1.Substring(0, 2);
+                        Number_b = Number_b.Substring(0, 2);
                     }
-                    _number = a1 + "." + b1;
+                    _number = Number_a + "." + Number_b;
                 }
             }
             else
             {
-                if (a1.Length >= _num)
+                if (Number_a.Length >= _num)
                 {
-                    _number = a1.Substring(0, 1) + "." + a1.Substring(1, 2) + "E" + "+" + (a1.Length - 1).ToString();
+                    _number = Number_a.Substring(0, 1) + "." + Number_a.Substring(1, 2) + "E" + "+" + (Number_a.Length - 1).ToString();
                 }
             }
         }
@@ -448,32 +448,32 @@ public class UIManager : MonoBehaviour {
         if (!number.Contains("E"))
         {
             string[] numbers = number.Split('.');
-            string a1 = numbers[0];
-            string b1 = string.Empty;
+            string Number_a = numbers[0];
+            string Number_b = string.Empty;
             if (numbers.Length == 2)
             {
-                b1 = numbers[1];
-                if (a1.Length > _num)
+                Number_b = numbers[1];
+                if (Number_a.Length > _num)
                 {
                     // Plain integers with more digits than the first row's number are rewritten into
                     // E form with five mantissa digits, so the suffix step below handles both
                     // inputs. Substring(1, 5) needs the integer part to have at least six digits.
-                    number = a1.Substring(0, 1) + "." + a1.Substring(1, 5) + "E" + "+" + (a1.Length - 1).ToString();
+                    number = Number_a.Substring(0, 1) + "." + Number_a.Substring(1, 5) + "E" + "+" + (Number_a.Length - 1).ToString();
                 }
                 else
                 {
-                    if (b1.Length >= 2)
+                    if (Number_b.Length >= 2)
                     {
-                        b1 = b1.Substring(0, 2);
+                        Number_b = Number_b.Substring(0, 2);
                     }
-                    number = a1 + "." + b1;
+                    number = Number_a + "." + Number_b;
                 }
             }
             else
             {
-                if (a1.Length > _num)
+                if (Number_a.Length > _num)
                 {
-                    number = a1.Substring(0, 1) + "." + a1.Substring(1, 5) + "E" + "+" + (a1.Length - 1).ToString();
+                    number = Number_a.Substring(0, 1) + "." + Number_a.Substring(1, 5) + "E" + "+" + (Number_a.Length - 1).ToString();
                 }
             }
         }
@@ -505,16 +505,16 @@ public class UIManager : MonoBehaviour {
                 // missing digits are padded with "0" below.
                 All_Num_b = (All_Num_b) % 3;
 
-                string new_aa = Number_a;
+                string new_Number_a = Number_a;
                 for (int i = 0; i < All_Num_b; i++)
                 {
                     if (Number_b.Length >= i + 1)
                     {
-                        new_aa += Number_b.Substring(i, 1);
+                        new_Number_a += Number_b.Substring(i, 1);
                     }
                     else
                     {
-                        new_aa += "0";
+                        new_Number_a += "0";
                     }
                 }
 
@@ -522,11 +522,11 @@ public class UIManager : MonoBehaviour {
                 // shift 2 gives "123.45" plus the suffix.
                 if (Number_b.Length > All_Num_b)
                 {
-                    new_aa += ".";
-                    new_aa += (Number_b.Length - All_Num_b) >= 1 ? Number_b.Substring(All_Num_b, 1) : string.Empty;
-                    new_aa += (Number_b.Length - All_Num_b) >= 2 ? Number_b.Substring(All_Num_b + 1, 1) : string.Empty;
+                    new_Number_a += ".";
+                    new_Number_a += (Number_b.Length - All_Num_b) >= 1 ? Number_b.Substring(All_Num_b, 1) : string.Empty;
+                    new_Number_a += (Number_b.Length - All_Num_b) >= 2 ? Number_b.Substring(All_Num_b + 1, 1) : string.Empty;
                 }
-                _number = new_aa + transposeName;
+                _number = new_Number_a + transposeName;
             }
             else
             {

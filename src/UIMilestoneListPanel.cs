@@ -143,10 +143,10 @@ public class UIMilestoneListPanel : MonoBehaviour
             });
 
         int a = 0;
-        foreach (var VARIABLE in Dic_MilestoneListPrefab)
+        foreach (var keyValuePair in Dic_MilestoneListPrefab)
         {
             a++;
-            var prefab = VARIABLE.Value;
+            var prefab = keyValuePair.Value;
             prefab.transform.localEulerAngles = new Vector3(0, -90, 0);
             prefab.transform.localScale = Vector3.zero;
             // Tiles pop in one after another, 0.05 s apart, so the first starts at 0.15 s.
@@ -190,9 +190,9 @@ public class UIMilestoneListPanel : MonoBehaviour
 
         // Example: with tiles 1..28 in use and tile 1 leaving, it becomes slot 29 at grid index
         // 28, row 9, column 1.
-        int ma = int.Parse(Work_PrefabList[Work_PrefabList.Count - 1].name) + 1;
-        prefab.name = ma.ToString();
-        SetPrefabPos(prefab, ma - 1);
+        int slot = int.Parse(Work_PrefabList[Work_PrefabList.Count - 1].name) + 1;
+        prefab.name = slot.ToString();
+        SetPrefabPos(prefab, slot - 1);
         SetPrefabData(prefab);
 
         Work_PrefabList.Add(prefab);
@@ -211,9 +211,9 @@ public class UIMilestoneListPanel : MonoBehaviour
             return;
 
         Work_PrefabList.Remove(prefab);
-        int ma = int.Parse(Work_PrefabList[0].name) - 1;
-        prefab.name = ma.ToString();
-        SetPrefabPos(prefab, ma - 1);
+        int slot = int.Parse(Work_PrefabList[0].name) - 1;
+        prefab.name = slot.ToString();
+        SetPrefabPos(prefab, slot - 1);
         SetPrefabData(prefab);
         Work_PrefabList.Insert(0, prefab);
     }
@@ -246,9 +246,9 @@ public class UIMilestoneListPanel : MonoBehaviour
         // The grid is sized for the store with the most levels, but capped at 28 tiles, which are
         // then reused.
         int count = 0;
-        foreach (var VARIABLE in DataManager._inst.GetDic_StoreData())
+        foreach (var keyValuePair in DataManager._inst.GetDic_StoreData())
         {
-            var levelUpNext = VARIABLE.Value.GetStoreBuffList().Count;
+            var levelUpNext = keyValuePair.Value.GetStoreBuffList().Count;
             if (count <= levelUpNext)
                 count = levelUpNext;
         }
@@ -332,19 +332,19 @@ public class UIMilestoneListPanel : MonoBehaviour
 
         // Content grows by 235 for every row past four, counting only full rows; 20 levels gives 6
         // rows and 470 extra.
-        var resPrintfGridNi = store_Levels.Count / 3;
-        if (resPrintfGridNi > 4)
+        var rows = store_Levels.Count / 3;
+        if (rows > 4)
         {
-            Content.offsetMin = new Vector2(Content.offsetMin.x, Content.offsetMin.y - (resPrintfGridNi - 4) * 235);
+            Content.offsetMin = new Vector2(Content.offsetMin.x, Content.offsetMin.y - (rows - 4) * 235);
             // Kept so ShowPanel can restore this height. It is left unchanged when the store has
             // four rows or fewer.
             content_Y = Content.offsetMin.y;
         }
 
         int i = 0;
-        foreach (var VARIABLE in Dic_MilestoneListPrefab)
+        foreach (var keyValuePair in Dic_MilestoneListPrefab)
         {
-            var prefab = VARIABLE.Value;
+            var prefab = keyValuePair.Value;
             prefab.name = (i + 1).ToString();
             Work_PrefabList.Add(prefab);
             SetPrefabPos(prefab, i);

@@ -82,10 +82,10 @@ public class UIMilestonePanel : MonoBehaviour
         ImgBG.transform.DOLocalMoveY(base_y, 0.25f).SetEase(Ease.OutQuad).SetDelay(0.15f);
 
         int i = 0;
-        foreach (var VARIABLE in Dic_MilestonePrefab)
+        foreach (var keyValuePair in Dic_MilestonePrefab)
         {
             i++;
-            var prefab = VARIABLE.Value;
+            var prefab = keyValuePair.Value;
             prefab.transform.localEulerAngles = new Vector3(0, -90, 0);
             prefab.transform.localScale = Vector3.zero;
             prefab.transform.DOScale(Vector3.one, 0.25f).SetDelay(0.1f + i * 0.1f);
@@ -117,9 +117,9 @@ public class UIMilestonePanel : MonoBehaviour
     void CreateMilestoneList()
     {
         int index = 0;
-        foreach (var VARIABLE in DataManager._inst.GetDic_StoreData())
+        foreach (var keyValuePair in DataManager._inst.GetDic_StoreData())
         {
-            var sd = VARIABLE.Value;
+            var sd = keyValuePair.Value;
             UIMilestonePrefab prefab = Instantiate(UIMilestonePrefab);
             prefab.gameObject.SetActive(true);
             prefab.name = sd.GetID().ToString();
@@ -191,13 +191,13 @@ public class UIMilestonePanel : MonoBehaviour
 
     void RefreshMilestoneList()
     {
-        foreach (var VARIABLE in Dic_MilestonePrefab)
+        foreach (var keyValuePair in Dic_MilestonePrefab)
         {
-            StoreData sd = DataManager._inst.Get_StoreData(int.Parse(VARIABLE.Value.name));
+            StoreData sd = DataManager._inst.Get_StoreData(int.Parse(keyValuePair.Value.name));
             CSVScriptList.store_level store_Level = sd.GetNextStoreBuff();
             // Shows the current level and the level needed for the next reward.
-            VARIABLE.Value.TXT_MilestoneDes1.text = string.Format("EXPEND:{0}→{1}", sd.GetLevel(), store_Level.store_levelup);
-            VARIABLE.Value.TXT_MilestoneDes2.text = string.Format("REWARD:{0}", store_Level.attribute_dec);
+            keyValuePair.Value.TXT_MilestoneDes1.text = string.Format("EXPEND:{0}→{1}", sd.GetLevel(), store_Level.store_levelup);
+            keyValuePair.Value.TXT_MilestoneDes2.text = string.Format("REWARD:{0}", store_Level.attribute_dec);
         }
     }
 }
