@@ -293,8 +293,7 @@ public class DataManager : MonoBehaviour
     public float GetRewardedVideoMulProduce()
     {
         // Any remaining ad time gives a flat 3x produce multiplier, otherwise 1x.
-        float an = RewardedVideoMulProduceLessTime>0? 3 : 1;
-        return an;
+        return RewardedVideoMulProduceLessTime>0? 3 : 1;
     }
     /// <summary>
     /// 获取看广告离线收益的时间

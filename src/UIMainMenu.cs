@@ -198,7 +198,7 @@ public class UIMainMenu : MonoBehaviour
     /// </summary>
     public void CreateUpgrageCoin(Vector3 btnPos)
     {
-        GameObject effect_UpgrageCoin = GameObject.Instantiate(Effect_UpgrageCoin.gameObject);
+        GameObject effect_UpgrageCoin = GameObject.Instantiate(Effect_UpgrageCoin);
         effect_UpgrageCoin.transform.SetParent(Effect_UpgrageCoin.transform.parent);
         effect_UpgrageCoin.transform.localPosition = Vector3.zero;
         effect_UpgrageCoin.transform.localScale = Vector3.one;
@@ -233,7 +233,7 @@ public class UIMainMenu : MonoBehaviour
         }
 
         // The extra 0.1s lets every tween finish before the clone is destroyed.
-        Destroy(effect_UpgrageCoin.gameObject, time + 0.1f);
+        Destroy(effect_UpgrageCoin, time + 0.1f);
     }
 
     public Vector3 CoinFromPos { get; set; }
@@ -252,11 +252,11 @@ public class UIMainMenu : MonoBehaviour
             // Stops tweens still running from an earlier burst, so a repeat call restarts every
             // coin instead of stacking moves.
             coin.transform.DOKill();
-            ((Image)coin).DOKill();
+            coin.DOKill();
             coin.transform.localScale = Vector3.one * 3;
             coin.transform.position = new Vector3(CoinFromPos.x, CoinFromPos.y, coin.transform.position.z);
             coin.transform.localEulerAngles = new Vector3(0, 0, UnityEngine.Random.Range(0, 360));
-            ((Image)coin).color = new Color(1, 1, 1, 1);
+            coin.color = new Color(1, 1, 1, 1);
 
             float width = 1000;
             Vector3 pos = new Vector3(UnityEngine.Random.Range(-width * 0.4f, width * 0.4f), UnityEngine.Random.Range(-width * 0.45f, width * 0.4f), 0);

@@ -483,7 +483,7 @@ public class UIManager : MonoBehaviour {
         {
             string[] All_Number = number.Split('E');
             string All_Number_a = All_Number[0];
-            string All_Number_b = All_Number[1].ToString().Replace("+", string.Empty);
+            string All_Number_b = All_Number[1].Replace("+", string.Empty);
             string[] Number = All_Number_a.Split('.');
             string Number_a = Number[0];
             string Number_b = Number.Length == 2 ? Number[1] : string.Empty;
@@ -503,7 +503,7 @@ public class UIManager : MonoBehaviour {
 
                 // The remainder, 0 to 2, is how many fraction digits move in front of the point;
                 // missing digits are padded with "0" below.
-                All_Num_b = (All_Num_b) % 3;
+                All_Num_b = All_Num_b % 3;
 
                 string new_Number_a = Number_a;
                 for (int i = 0; i < All_Num_b; i++)
@@ -532,7 +532,7 @@ public class UIManager : MonoBehaviour {
             {
                 // Powers below the threshold are expanded back to a plain number through
                 // BigNumber.
-                _number = BigNumber.Mul(double.Parse(All_Number_a), BigNumber.Pow(10, (All_Num_b))).ToString();
+                _number = BigNumber.Mul(double.Parse(All_Number_a), BigNumber.Pow(10, All_Num_b)).ToString();
             }
         }
         // This removes every ".00" occurrence, not only a trailing one, so "12.005" would become

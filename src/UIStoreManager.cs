@@ -308,8 +308,8 @@ public class UIStoreManager : MonoBehaviour {
         item.transform.localPosition = new Vector3(0, id * 338, 0);
         item.transform.localScale = Vector3.one;
 
-        item.gameObject.GetComponent<UIStore>().Init(DataManager._inst.Get_StoreData(id));
-        Dic_UIStore.Add(id, item.gameObject.GetComponent<UIStore>());
+        item.GetComponent<UIStore>().Init(DataManager._inst.Get_StoreData(id));
+        Dic_UIStore.Add(id, item.GetComponent<UIStore>());
     }
 
     public UIText Txt_Money;
